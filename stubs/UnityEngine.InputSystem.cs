@@ -1,0 +1,24 @@
+// Stands in for Unity's Input System: an enabled action reads what the player's device holds for it,
+// which the example and the tests set.
+using System.Collections.Generic;
+
+namespace UnityEngine.InputSystem
+{
+    public class InputAction
+    {
+        public static readonly Dictionary<string, object> device = new Dictionary<string, object>();
+        readonly string name;
+        bool enabled;
+
+        public InputAction(string name) => this.name = name;
+
+        public void Enable() => enabled = true;
+
+        public T ReadValue<T>() where T : struct => enabled && device.TryGetValue(name, out var value) ? (T)value : default;
+
+        public struct CallbackContext
+        {
+            public bool started;
+        }
+    }
+}
