@@ -6,103 +6,102 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-namespace Mirror
+namespace Mirror;
+
+public class CommandAttribute : Attribute { }
+public class ClientRpcAttribute : Attribute { }
+public class ClientAttribute : Attribute { }
+public class SyncVarAttribute : Attribute { public string hook; }
+
+public class NetworkBehaviour : MonoBehaviour
 {
-    public class CommandAttribute : Attribute { }
-    public class ClientRpcAttribute : Attribute { }
-    public class ClientAttribute : Attribute { }
-    public class SyncVarAttribute : Attribute { public string hook; }
+    Dictionary<FieldInfo, object> synced;
+    public bool hasAuthority { get; internal set; }
 
-    public class NetworkBehaviour : MonoBehaviour
+    public virtual void OnStartClient() { }
+    public virtual void OnStopClient() { }
+
+    internal void CallSyncVarHooks()
     {
-        Dictionary<FieldInfo, object> synced;
-        public bool hasAuthority { get; internal set; }
-
-        public virtual void OnStartClient() { }
-        public virtual void OnStopClient() { }
-
-        internal void CallSyncVarHooks()
+        synced ??= new();
+        foreach (var f in GetType().GetFields(Members).Where(f => f.IsDefined(typeof(SyncVarAttribute))))
         {
-            synced ??= new Dictionary<FieldInfo, object>();
-            foreach (var f in GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => f.IsDefined(typeof(SyncVarAttribute))))
-            {
-                var now = f.GetValue(this);
-                var old = synced.TryGetValue(f, out var last) ? last : f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null;
-                if (Equals(old, now))
-                    continue;
-                synced[f] = now;
-                var hook = f.GetCustomAttribute<SyncVarAttribute>().hook;
-                if (hook != null)
-                    GetType().GetMethod(hook, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, new[] { old, now });
-            }
+            var now = f.GetValue(this);
+            var old = synced.TryGetValue(f, out var last) ? last : f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null;
+            if (Equals(old, now))
+                continue;
+            synced[f] = now;
+            var hook = f.GetCustomAttribute<SyncVarAttribute>().hook;
+            if (hook != null)
+                GetType().GetMethod(hook, Members).Invoke(this, new[] { old, now });
         }
     }
+}
 
-    public static class NetworkClient
+public static class NetworkClient
+{
+    public static void Disconnect() => NetworkManager.singleton.StopClient();
+}
+
+public class NetworkManager : MonoBehaviour
+{
+    public static NetworkManager singleton;
+    public GameObject playerPrefab;
+    readonly List<GameObject> players = new();
+    bool serverActive;
+
+    protected void Awake() => singleton = this;
+
+    public virtual void Start() { }
+
+    protected void LateUpdate()
     {
-        public static void Disconnect() => NetworkManager.singleton.StopClient();
+        foreach (var b in FindObjectsOfType<NetworkBehaviour>())
+            b.CallSyncVarHooks();
     }
 
-    public class NetworkManager : MonoBehaviour
+    public void StartServer()
     {
-        public static NetworkManager singleton;
-        public GameObject playerPrefab;
-        readonly List<GameObject> players = new List<GameObject>();
-        bool serverActive;
+        serverActive = true;
+        Debug.Log("Server started");
+    }
 
-        protected void Awake() => singleton = this;
+    public void StartHost()
+    {
+        StartServer();
+        StartClient();
+    }
 
-        public virtual void Start() { }
-
-        protected void LateUpdate()
+    public void StartClient()
+    {
+        if (!serverActive)
         {
-            foreach (var b in FindObjectsOfType<NetworkBehaviour>())
-                b.CallSyncVarHooks();
+            Debug.Log("No server to join");
+            return;
         }
+        Debug.Log("Client joined");
+        Spawn(Instantiate(playerPrefab), true);
+    }
 
-        public void StartServer()
+    public void StopClient()
+    {
+        foreach (var player in players)
         {
-            serverActive = true;
-            Debug.Log("Server started");
+            foreach (var b in player.InTree<NetworkBehaviour>())
+                b.OnStopClient();
+            Destroy(player);
         }
+        players.Clear();
+        Debug.Log("Client left");
+    }
 
-        public void StartHost()
-        {
-            StartServer();
-            StartClient();
-        }
-
-        public void StartClient()
-        {
-            if (!serverActive)
-            {
-                Debug.Log("No server to join");
-                return;
-            }
-            Debug.Log("Client joined");
-            Spawn(Instantiate(playerPrefab), true);
-        }
-
-        public void StopClient()
-        {
-            foreach (var player in players)
-            {
-                foreach (var b in player.InTree<NetworkBehaviour>())
-                    b.OnStopClient();
-                Destroy(player);
-            }
-            players.Clear();
-            Debug.Log("Client left");
-        }
-
-        // Activates a player that the server spawned, owned by this client or by nobody.
-        public void Spawn(GameObject player, bool owned)
-        {
-            var behaviours = player.InTree<NetworkBehaviour>();
-            behaviours.ForEach(b => b.hasAuthority = owned);
-            player.SetActive(true);
-            players.Add(player);
-            behaviours.ForEach(b => b.OnStartClient());
-        }
+    // Activates a player that the server spawned, owned by this client or by nobody.
+    public void Spawn(GameObject player, bool owned)
+    {
+        var behaviours = player.InTree<NetworkBehaviour>();
+        behaviours.ForEach(b => b.hasAuthority = owned);
+        player.SetActive(true);
+        players.Add(player);
+        behaviours.ForEach(b => b.OnStartClient());
     }
 }

@@ -34,7 +34,7 @@ namespace UnityEditor
 
     public static class SessionState
     {
-        internal static Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        internal static Dictionary<string, bool> bools = new();
         public static bool GetBool(string key, bool defaultValue) => bools.GetValueOrDefault(key, defaultValue);
         public static void SetBool(string key, bool value) => bools[key] = value;
     }
@@ -51,7 +51,7 @@ namespace UnityEditor
 
     public static class AssetDatabase
     {
-        internal static Dictionary<string, (string path, Object asset)> assets = new Dictionary<string, (string, Object)>();
+        internal static Dictionary<string, (string path, Object asset)> assets = new();
 
         public static void CreateAsset(Object asset, string path)
         {
@@ -86,7 +86,7 @@ namespace UnityEditor
 
     public static class EditorStyles
     {
-        public static GUIStyle label = new GUIStyle();
+        public static GUIStyle label = new();
     }
 
     public static class Handles

@@ -2,23 +2,22 @@
 // which the example and the tests set.
 using System.Collections.Generic;
 
-namespace UnityEngine.InputSystem
+namespace UnityEngine.InputSystem;
+
+public class InputAction
 {
-    public class InputAction
+    public static readonly Dictionary<string, object> device = new();
+    readonly string name;
+    bool enabled;
+
+    public InputAction(string name) => this.name = name;
+
+    public void Enable() => enabled = true;
+
+    public T ReadValue<T>() where T : struct => enabled && device.TryGetValue(name, out var value) ? (T)value : default;
+
+    public struct CallbackContext
     {
-        public static readonly Dictionary<string, object> device = new Dictionary<string, object>();
-        readonly string name;
-        bool enabled;
-
-        public InputAction(string name) => this.name = name;
-
-        public void Enable() => enabled = true;
-
-        public T ReadValue<T>() where T : struct => enabled && device.TryGetValue(name, out var value) ? (T)value : default;
-
-        public struct CallbackContext
-        {
-            public bool started;
-        }
+        public bool started;
     }
 }
