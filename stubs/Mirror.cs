@@ -1,5 +1,4 @@
-// Stands in for Mirror: server, host and client all in this one process, with no transport.
-// Command and ClientRpc run in place; a changed SyncVar calls its hook once a frame.
+// Stands in for Mirror: server and client in this one process; Command and ClientRpc run in place.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,13 +25,11 @@ public class NetworkBehaviour : MonoBehaviour
         synced ??= new();
         foreach (var f in GetType().GetFields(Members).Where(f => f.IsDefined(typeof(SyncVarAttribute))))
         {
-            var now = f.GetValue(this);
-            var old = synced.TryGetValue(f, out var last) ? last : f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null;
+            var (old, now) = (synced.GetValueOrDefault(f, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null), f.GetValue(this));
             if (Equals(old, now))
                 continue;
             synced[f] = now;
-            var hook = f.GetCustomAttribute<SyncVarAttribute>().hook;
-            if (hook != null)
+            if (f.GetCustomAttribute<SyncVarAttribute>().hook is string hook)
                 GetType().GetMethod(hook, Members).Invoke(this, new[] { old, now });
         }
     }
@@ -79,7 +76,6 @@ public class NetworkManager : MonoBehaviour
             Debug.Log("No server to join");
             return;
         }
-        Debug.Log("Client joined");
         Spawn(Instantiate(playerPrefab), true);
     }
 
@@ -92,10 +88,9 @@ public class NetworkManager : MonoBehaviour
             Destroy(player);
         }
         players.Clear();
-        Debug.Log("Client left");
     }
 
-    // Activates a player that the server spawned, owned by this client or by nobody.
+    // A player the server spawned, owned by this client or by nobody.
     public void Spawn(GameObject player, bool owned)
     {
         var behaviours = player.InTree<NetworkBehaviour>();

@@ -1,5 +1,4 @@
-// Stands in for the Unity editor: assets, selection and session state held in memory; the layouts it
-// loads and the assets it marks dirty are printed. The underline under a link is not drawn.
+// Stands in for the Unity editor: assets, selection and session state in memory; what it shows is printed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,11 +11,7 @@ namespace UnityEditor
     public class CustomEditor : Attribute { public CustomEditor(Type inspectedType) { } }
     public class InitializeOnLoadAttribute : Attribute { }
 
-    public class MenuItem : Attribute
-    {
-        public string menuItem;
-        public MenuItem(string itemName, bool isValidateFunction, int priority) => menuItem = itemName;
-    }
+    public class MenuItem : Attribute { public MenuItem(string itemName, bool isValidateFunction, int priority) { } }
 
     public class Editor : ScriptableObject
     {
@@ -39,15 +34,9 @@ namespace UnityEditor
         public static void SetBool(string key, bool value) => bools[key] = value;
     }
 
-    public static class Selection
-    {
-        public static Object[] objects = { };
-    }
+    public static class Selection { public static Object[] objects = { }; }
 
-    public static class EditorUtility
-    {
-        public static void SetDirty(Object target) => Console.WriteLine(target.name + " marked dirty");
-    }
+    public static class EditorUtility { public static void SetDirty(Object target) => Console.WriteLine(target.name + " marked dirty"); }
 
     public static class AssetDatabase
     {
@@ -56,25 +45,18 @@ namespace UnityEditor
         public static void CreateAsset(Object asset, string path)
         {
             asset.name = Path.GetFileNameWithoutExtension(path);
-            assets[Guid.NewGuid().ToString("N")] = (path, asset);
+            assets[assets.FirstOrDefault(a => a.Value.path == path).Key ?? Guid.NewGuid().ToString("N")] = (path, asset);
         }
 
-        // Each word matches the asset's name, or with t: its type's name.
-        public static string[] FindAssets(string filter)
-        {
-            return assets.Where(a => filter.Split(' ').All(w => w.StartsWith("t:") ? a.Value.asset.GetType().Name == w[2..] : a.Value.asset.name.Contains(w, StringComparison.OrdinalIgnoreCase)))
-                .Select(a => a.Key).ToArray();
-        }
+        public static string[] FindAssets(string filter) => assets.Where(a => filter.Split(' ').All(w => w.StartsWith("t:") ? a.Value.asset.GetType().Name == w[2..] : a.Value.asset.name.Contains(w, StringComparison.OrdinalIgnoreCase)))
+            .Select(a => a.Key).ToArray();
 
         public static string GUIDToAssetPath(string guid) => assets[guid].path;
 
         public static Object LoadMainAssetAtPath(string assetPath) => assets.Values.FirstOrDefault(a => a.path == assetPath).asset;
     }
 
-    public static class WindowLayout
-    {
-        public static void LoadWindowLayout(string path, bool newProjectLayoutWasCreated) => Console.WriteLine("Layout loaded: " + path);
-    }
+    public static class WindowLayout { public static void LoadWindowLayout(string path, bool newProjectLayoutWasCreated) => Console.WriteLine("Layout loaded: " + path); }
 
     public enum MouseCursor { Link }
 
@@ -84,10 +66,7 @@ namespace UnityEditor
         public static void AddCursorRect(Rect position, MouseCursor mouse) { }
     }
 
-    public static class EditorStyles
-    {
-        public static GUIStyle label = new();
-    }
+    public static class EditorStyles { public static GUIStyle label; }
 
     public static class Handles
     {
@@ -102,10 +81,6 @@ namespace UnityEditor.SceneManagement
 {
     public static class EditorSceneManager
     {
-        public static void NewScene()
-        {
-            foreach (var g in GameObject.all.ToList())
-                Object.Destroy(g);
-        }
+        public static void NewScene() => GameObject.all.ToList().ForEach(Object.Destroy);
     }
 }

@@ -1,5 +1,4 @@
-// Stands in for Unity's Input System: an enabled action reads what the player's device holds for it,
-// which the example and the tests set.
+// Stands in for Unity's Input System: an action reads what the device holds, set by the example and tests.
 using System.Collections.Generic;
 
 namespace UnityEngine.InputSystem;

@@ -1,5 +1,5 @@
-// Stands in for the Unity engine: objects, components and their lifecycle in this process, 2D physics
-// with gravity, landing and BoxCast; what a renderer or an audio device would show is printed.
+// Stands in for the Unity engine: objects, components, their lifecycle and 2D physics in this process;
+// what would be drawn or heard is printed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,7 +33,7 @@ public class Object
         }
     }
 
-    // One scene that is never unloaded: nothing to keep the object from.
+    // One scene, never unloaded.
     public static void DontDestroyOnLoad(Object target) { }
 
     public static T[] FindObjectsOfType<T>() where T : Object => GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
@@ -124,31 +124,13 @@ public class ScriptableObject : Object { }
 
 public class Transform : Component
 {
-    Transform p;
-    Vector3 local;
-    public Vector3 eulerAngles;
+    public Vector3 position, eulerAngles;
+    public Transform parent;
 
-    public Vector3 position
-    {
-        get => p == null ? local : p.position + local;
-        set => local = p == null ? value : value - p.position;
-    }
-
-    public Transform parent
-    {
-        get => p;
-        set
-        {
-            var world = position;
-            p = value;
-            position = world;
-        }
-    }
-
-    public Transform GetChild(int index) => GameObject.all.Where(g => g.transform.p == this).ElementAt(index).transform;
+    public Transform GetChild(int index) => GameObject.all.Where(g => g.transform.parent == this).ElementAt(index).transform;
 }
 
-// Runs frames as Unity's player loop does: Start before the first Update, FixedUpdate, the physics step, Update, LateUpdate.
+// Unity's frames: Start before the first Update, FixedUpdate, the physics step, Update, LateUpdate.
 public static class PlayerLoop
 {
     public static void Run(int frames)
@@ -215,17 +197,10 @@ public record struct Vector3(float x, float y, float z = 0)
 
 public record struct Quaternion(Vector3 v, float w)
 {
-    public static Quaternion AngleAxis(float angle, Vector3 axis)
-    {
-        var half = angle * MathF.PI / 360;
-        return new(axis * (MathF.Sin(half) / MathF.Sqrt(axis.x * axis.x + axis.y * axis.y + axis.z * axis.z)), MathF.Cos(half));
-    }
+    public static Quaternion AngleAxis(float angle, Vector3 axis) =>
+        new(axis * (MathF.Sin(angle * MathF.PI / 360) / MathF.Sqrt(axis.x * axis.x + axis.y * axis.y + axis.z * axis.z)), MathF.Cos(angle * MathF.PI / 360));
 
-    public static Vector3 operator *(Quaternion q, Vector3 point)
-    {
-        var t = Cross(q.v, point) * 2;
-        return point + t * q.w + Cross(q.v, t);
-    }
+    public static Vector3 operator *(Quaternion q, Vector3 p) => p + Cross(q.v, p) * (2 * q.w) + Cross(q.v, Cross(q.v, p)) * 2;
 
     static Vector3 Cross(Vector3 a, Vector3 b) => new(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 }
@@ -264,7 +239,7 @@ public struct LayerMask
 {
     int mask;
     public static implicit operator int(LayerMask m) => m.mask;
-    public static implicit operator LayerMask(int mask) => new LayerMask { mask = mask };
+    public static implicit operator LayerMask(int mask) => new() { mask = mask };
 }
 
 public class BoxCollider2D : Component { public Vector2 size; }
@@ -275,7 +250,7 @@ public class Rigidbody2D : Component
 
     public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force;
 
-    // Falls with gravity and stops on the top of a box it falls onto.
+    // Falls, and stops on a box it falls onto.
     internal void Step()
     {
         velocity.y -= 9.81f * Time.deltaTime;
@@ -322,15 +297,13 @@ public static class Physics2D
 
 public struct GUIStyleState { public Color textColor; }
 
-public class GUIStyle
+public struct GUIStyle
 {
     public GUIStyleState normal;
     public bool wordWrap, stretchWidth;
     public int fontSize;
 
-    public GUIStyle() { }
-
-    public GUIStyle(GUIStyle other) => (normal, wordWrap, stretchWidth, fontSize) = (other.normal, other.wordWrap, other.stretchWidth, other.fontSize);
+    public GUIStyle(GUIStyle other) => this = other;
 }
 
 public class GUIContent
@@ -343,7 +316,6 @@ public class GUILayoutOption { }
 
 public struct Rect { public float xMin, xMax, yMax; }
 
-// IMGUI: what each label would draw is printed.
 public static class GUILayout
 {
     public static void BeginHorizontal(string style) { }
