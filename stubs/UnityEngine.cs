@@ -94,7 +94,9 @@ public class GameObject : Object
 
     internal List<T> InTree<T>() => Tree().SelectMany(g => g.components).OfType<T>().ToList();
 
-    internal List<GameObject> Tree() => all.Where(g => g.transform.parent == transform).SelectMany(g => g.Tree()).Prepend(this).ToList();
+    internal IEnumerable<GameObject> Children => all.Where(g => g.transform.parent == transform);
+
+    internal List<GameObject> Tree() => Children.SelectMany(g => g.Tree()).Prepend(this).ToList();
 }
 
 public class Component : Object
@@ -127,7 +129,7 @@ public class Transform : Component
     public Vector3 position, eulerAngles;
     public Transform parent;
 
-    public Transform GetChild(int index) => GameObject.all.Where(g => g.transform.parent == this).ElementAt(index).transform;
+    public Transform GetChild(int index) => gameObject.Children.ElementAt(index).transform;
 }
 
 // Unity's frames: Start before the first Update, FixedUpdate, the physics step, Update, LateUpdate.
