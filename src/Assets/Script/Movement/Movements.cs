@@ -48,8 +48,8 @@ public class Movements : NetworkBehaviour
     #region Color & Name
 
     [Header("Color and name ")]
-    [SerializeField, SyncVar(hook = "ApllyChangeColor")] Color32 color;
-    [SerializeField, SyncVar(hook = "ApllyChangeName")] string playername;
+    [SerializeField, SyncVar(hook = "ApplyChangeColor")] Color32 color;
+    [SerializeField, SyncVar(hook = "ApplyChangeName")] string playername;
 
     #endregion
 
@@ -285,14 +285,14 @@ public class Movements : NetworkBehaviour
         AllowToFollow = true;
     }
 
-    void ApllyChangeColor(Color32 oldcolor,Color32 newcolor)
+    void ApplyChangeColor(Color32 oldcolor,Color32 newcolor)
     {
         transform.GetChild(0).GetComponent<SpriteRenderer>().color = newcolor;
         NameUITransform.GetComponent<playername>().colorimage.color = newcolor;
 
 
     }
-    void ApllyChangeName(string oldName ,string newName)
+    void ApplyChangeName(string oldName ,string newName)
     {
         NameUITransform.GetComponent<playername>().textname.SetText(newName);
 
