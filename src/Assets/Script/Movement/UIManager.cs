@@ -6,7 +6,7 @@ using UnityEngine;
 public class UIManager : NetworkBehaviour
 {
 
-    public static UIManager Inctance;
+    public static UIManager Instance;
     void Start()
     {
     }
