@@ -21,10 +21,10 @@ public class AudioManager : MonoBehaviour
     }
     public void PlayAudio(AudioName audioName)
     {
-        AudioEntity selectedAudioEntities = audioEntities.Where(p => p.audioName == audioName).FirstOrDefault();
-        MainaudioSource.volume = selectedAudioEntities.Volume;
-        MainaudioSource.pitch = selectedAudioEntities.Picth;
-        MainaudioSource.PlayOneShot(selectedAudioEntities.AudioClip);
+        AudioEntity selectedAudioEntity = audioEntities.Where(p => p.audioName == audioName).FirstOrDefault();
+        MainaudioSource.volume = selectedAudioEntity.Volume;
+        MainaudioSource.pitch = selectedAudioEntity.Picth;
+        MainaudioSource.PlayOneShot(selectedAudioEntity.AudioClip);
     }
 }
 
