@@ -319,8 +319,7 @@ public class Movements : NetworkBehaviour
     {
 
 
-       var hit=Physics2D.BoxCast(transform.position-ChekerOffset,BoxSize,0,Vector2.down, Dis,layerMask);
-        return hit;
+       return Physics2D.BoxCast(transform.position-ChekerOffset,BoxSize,0,Vector2.down, Dis,layerMask);
     }
     #endregion
     #region Colldier Ground Check
